@@ -3,21 +3,6 @@ using Siemens.Automation.Setup.SIALib.BaseClasses;
 namespace Siemens.Automation.Setup.SIALib.Costing
 {
 	/// <summary>
-	/// Eventhandler for progress messages
-	/// </summary>
-	public delegate void CostingProgressHandler(CostingProgressEventArgs e);
-
-	/// <summary>
-	/// Eventhandler for costing messages
-	/// </summary>
-	public delegate void CostingMessageHandler(CostingMessageEventArgs e);
-
-	/// <summary>
-	/// Eventhandler for costing completed
-	/// </summary>
-	public delegate void CostingCompletedHandler(CostingCompletedEventArgs e);
-
-	/// <summary>
 	/// Interface for costing items. Cost requests can be asynchronous or synchronous.
 	/// </summary>
 	public interface ICostingItem: INamedElement

@@ -47,7 +47,7 @@ namespace Siemens.Automation.Setup.SIALib.Msi
                 throw new SiaException("Close MSI call for the handle, that is NULL");
             }
 
-            uint res = MsiInterop.MsiCloseHandle(handle);
+            uint res = MsiH.MsiCloseHandle(handle);
 
             if (0 != res)
             {

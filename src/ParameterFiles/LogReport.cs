@@ -7,6 +7,10 @@ using System.ComponentModel;
 
 namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 {
+	/// <summary>
+	/// This delegate is invoked when a log report has been completed
+	/// </summary>
+	/// <param name="e">LogReportCompletedEventArgs</param>
 	public delegate void LogReportCompletedHandler(LogReportCompletedEventArgs e);
 
 	/// <summary>

@@ -96,7 +96,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
                 {
                     // Can throw on an invalid path. That exception is caught below and reported as
                     // a false return value.
-                    opFilePath = Path.GetFullPath(opFilePath);
+                    opFilePath = System.IO.Path.GetFullPath(opFilePath);
                     retval = base.WriteFile(opFilePath);
                 }
                 catch (Exception ex)

@@ -4,6 +4,9 @@ using System.Management;
 
 namespace Siemens.Automation.Setup.SIALib.Tools
 {
+	/// <summary>
+	/// The known processor officially supported platforms
+	/// </summary>
 	public enum OsPlatform { x86, x64 }
 	/// <summary>
 	/// Values are numbers returned by WMI's OperatingSystemSKU; the declaration order does not
@@ -11,6 +14,9 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 	/// </summary>
 	public enum OsSKU { Undefined = -2, NotSupported = -1, Unlicensed = 0, Ultimate = 1, HomeBasic = 2, HomePremium = 3, Enterprise = 4, HomeBasic_N = 5, Business = 6, Server_Enterprise = 7, Server_Standard = 8, Server_Datacenter = 9, Server_Small_Business = 10, Server_Enterprise_IA64 = 15, Server_Web = 17, Server_Cluster = 18, Server_Home = 19, Server_Storage = 20, HomePremium_N = 26, Server_HyperV_MinCore = 39, Business_N = 16, Home = 101, Home_N = 98, Home_China = 99, Starter = 11, Starter_N = 47, Professional = 48, Professional_N = 49 }
 
+	/// <summary>
+	/// The known OS families. Should be used to make a coarse granularity check.
+	/// </summary>
 	public enum OsFamily
 	{
 		Undefined,

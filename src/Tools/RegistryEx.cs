@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Siemens.Automation.Setup.SIALib.BaseClasses;
-using Siemens.Automation.Setup.SIALib.DataLayer;
 
 namespace Siemens.Automation.Setup.SIALib.Tools
 {

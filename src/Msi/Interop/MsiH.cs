@@ -333,7 +333,7 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
 		/// <returns>Returns the previous installation-message-handler function that was set, or NULL indicating no previous callback function existed.</returns>
 		/// <remarks>Documented in Platform SDK.</remarks>
         [DllImport("msi.dll", CharSet = CharSet.Unicode)]
-        public static extern InstallUIHandler MsiSetExternalUI(InstallUIHandler handler, int messageFilter, System.IntPtr context);
+        public static extern InstallUIHandler MsiSetExternalUI(InstallUIHandler handler, uint messageFilter, System.IntPtr context);
 
         /// <summary>
         /// Retrieves version/language information for a file.
@@ -437,6 +437,26 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
 		/// <remarks>Documented in Platform SDK.</remarks>
         [DllImport("msi.dll", CharSet = CharSet.Unicode)]
         public static extern uint MsiCloseHandle(System.IntPtr database);
+
+		/// <summary>
+		/// Creates a new record object with the specified number of fields.
+		/// </summary>
+		/// <param name="cParams">Number of fields the record holds.</param>
+		/// <returns>The record handle, or NULL when the record cannot be created.</returns>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern IntPtr MsiCreateRecord(uint cParams);
+
+		/// <summary>
+		/// Copies a string into the designated field of a record.
+		/// </summary>
+		/// <param name="hRecord">Handle to the record.</param>
+		/// <param name="iField">Field of the record to set.</param>
+		/// <param name="szValue">The string value of the field.</param>
+		/// <returns>Returns ERROR_SUCCESS if the function succeeds.</returns>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern MSIERROR MsiRecordSetString(IntPtr hRecord, uint iField, string szValue);
 
 		/// <summary>
 		/// Saves the current database in persistent storage. If the database was opened read-only, the handle is invalid for database operations and MsiDatabaseCommit will fail. 

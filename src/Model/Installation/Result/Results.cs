@@ -5,7 +5,6 @@ using System.IO;
 using System.Xml.Serialization;
 
 using Siemens.Automation.Setup.SIALib.BaseClasses;
-using Siemens.Automation.Setup.SIALib.Interfaces;
 using Siemens.Automation.Setup.SIALib.ParameterFiles;
 
 namespace Siemens.Automation.Setup.SIALib.Model.Installation.Result

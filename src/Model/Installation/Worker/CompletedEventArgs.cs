@@ -6,7 +6,6 @@ using System.Management;
 using Siemens.Automation.Setup.SIALib.BaseClasses;
 using Siemens.Automation.Setup.SIALib.ParameterFiles;
 using Siemens.Automation.Setup.SIALib.Model.Installation.Result;
-using Siemens.Automation.Setup.SIALib.Interfaces;
 
 namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
 {
