@@ -128,15 +128,16 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
                         break;
 
                     case DuplicateBehavior.Preserve:
-                        // The element already stored is kept and the new one is dropped, yet
-                        // ElementAdded below still fires with the dropped value.
+                        // The element already stored is kept and the new one is dropped, so
+                        // ElementAdded does not fire.
                         if (p_ExtendedDebugInfo)
                         {
                             RaiseLogMessage(LogMessageSeverity.Debug,
                               "New element ignored. In the list: " + _container[key].ToString() + " New one: " + value.ToString(), _elementName);
                         }
 
-                        break;
+                        RestoreContext();
+                        return;
 
                     case DuplicateBehavior.ThrowError:
                         // The collection stays unchanged and no ElementAdded event is raised when

@@ -148,7 +148,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 			else
 			{
 				section = new IniSection(this, sectionName);
-				_sections.Add(sectionName, section);
+				_sections.Add(section.Name, section);
 			}
 
 			section.AddIniFileLine(valueName + "=" + value, false, true);

@@ -41,7 +41,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 		int m_ServicePack;
 		String m_Name;
 		String m_Description;
-		OsSKU m_SKU;
+		OsSKU m_SKU = OsSKU.Undefined;
 
 		ApiNativeFunctions.ProductType m_Product;
 		ApiNativeFunctions.SuitMask m_Mask;

@@ -35,6 +35,8 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Interlock
                 }
                 else
                 {
+                    // Acquired by this probe, so it is released again at once.
+                    m.ReleaseMutex();
                     RaiseLogMessage(LogMessageSeverity.Debug, "MSI mutex is not locked.");
                 }
             }

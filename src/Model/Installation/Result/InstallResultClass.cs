@@ -348,9 +348,7 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Result
 
         public virtual List<int> GetMessageResourceIds()
         {
-            // The node's own list is extended in place, so each call adds child ids to this
-            // result's stored list permanently.
-            List<int> ret = m_MessageResourceIds;
+            List<int> ret = new List<int>(m_MessageResourceIds);
             
             foreach (IInstallResult chidRes in m_ChildResults)
             {

@@ -137,9 +137,9 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Result
 
                 // this is valid for MSIs only
                 m_MsiReturn = string.Format("{0}", compKey.GetValue("MsiReturn"));
-                // MSI return 3010 upgrades an existing reboot request to RebootAfterAll. It never
-                // creates one when no reboot was requested.
-                if (0 == string.Compare(m_MsiReturn, "3010", StringComparison.OrdinalIgnoreCase) && RebootRequest != RebootFlag.NoReboot)
+                // MSI return 3010 (reboot required) requests RebootAfterAll when no reboot was
+                // requested yet.
+                if (0 == string.Compare(m_MsiReturn, "3010", StringComparison.OrdinalIgnoreCase) && RebootRequest == RebootFlag.NoReboot)
                 {
                     RebootRequest = RebootFlag.RebootAfterAll;
                 }

@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("SetupLib")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+e5d17e456dc25bffa232059e4c0371e618e21de5")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+82a1cc44a5256a6961c1566d1903d31a66684847")]
 [assembly: System.Reflection.AssemblyProductAttribute("SetupLib")]
 [assembly: System.Reflection.AssemblyTitleAttribute("SetupLib")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Siemens.Automation.Setup.SIALib.Model.Installation.Interlock;
+using Siemens.Automation.Setup.SIALib.Model.Installation.Worker;
+using Siemens.Automation.Setup.SIALib.Msi.Interop;
+using Xunit;
+
+public class InterlockTests
+{
+    [Fact]
+    public void CombinedInterlockListsLockedFileProcessAndMutex()
+    {
+        string file = Path.GetTempFileName();
+        IlCombined interlocks = new IlCombined("Setup");
+        IInterlock fileLock = interlocks.AddItem(Path.GetDirectoryName(file), Path.GetFileName(file), null);
+        IInterlock processLock = interlocks.AddItem("sleep", "Sleeper");
+        IInterlock mutexLock = interlocks.AddItem("Installer");
+        interlocks.AddItem("no-such-process-here", null);
+        Assert.Equal(file, fileLock.Title);
+        Assert.Empty(interlocks.GetLockedItems());
+
+        ManualResetEvent held = new ManualResetEvent(false), release = new ManualResetEvent(false);
+        Thread owner = new Thread(() =>
+        {
+            using (Mutex m = new Mutex(true, "Global\\_MSIExecute"))
+            {
+                held.Set();
+                release.WaitOne();
+                m.ReleaseMutex();
+            }
+        });
+        owner.Start();
+        held.WaitOne();
+        using (Process sleeper = Process.Start(new ProcessStartInfo("sleep", "30") { UseShellExecute = false }))
+        using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+        {
+            List<IInterlock> locked = interlocks.GetLockedItems();
+            Assert.Equal(new[] { fileLock, processLock, mutexLock }, locked);
+            Assert.True(interlocks.IsLocked());
+            sleeper.Kill();
+            sleeper.WaitForExit();
+        }
+        release.Set();
+        owner.Join();
+        Assert.False(interlocks.IsLocked());
+    }
+}
+
+public class ExeWorkerTests
+{
+    static CompletedEventArgs Run(ExeWorker worker, List<string> progress)
+    {
+        CompletedEventArgs result = null;
+        ManualResetEvent done = new ManualResetEvent(false);
+        worker.Progress += (s, e) => { lock (progress) progress.Add(e.Action); };
+        worker.Completed += (s, e) => { result = e; done.Set(); };
+        worker.StartAsync();
+        Assert.True(done.WaitOne(60000));
+        return result;
+    }
+
+    [Fact]
+    public void RunsAnInstallStepAndReportsItsExitCode()
+    {
+        List<string> progress = new List<string>();
+        using (ExeWorker worker = new ExeWorker { ExePath = "/bin/sh", Arguments = "-c \"exit 3\"", Silent = true })
+        {
+            CompletedEventArgs result = Run(worker, progress);
+            Assert.Equal((MSIERROR)3, result.Result);
+            Assert.False(result.Cancelled);
+            Assert.Contains("Working Directory is set to: /bin", progress);
+        }
+    }
+
+    [Fact]
+    public void WaitsForNamedApplicationsStartedByTheStep()
+    {
+        string marker = Path.GetTempFileName();
+        List<string> progress = new List<string>();
+        using (ExeWorker worker = new ExeWorker { ExePath = "/bin/sh", WaitForApplication = "sleep",
+            Arguments = "-c \"(sleep 3; echo done > " + marker + ") &\"" })
+        {
+            CompletedEventArgs result = Run(worker, progress);
+            Assert.Equal(MSIERROR.ERROR_SUCCESS, result.Result);
+            Assert.Contains(progress, p => p.StartsWith("Process end: sleep"));
+            Assert.Equal("done\n", File.ReadAllText(marker));
+        }
+    }
+
+    [Fact]
+    public void MissingExecutableAndNoWaitFollowTheirRules()
+    {
+        List<string> progress = new List<string>();
+        using (ExeWorker worker = new ExeWorker { ExePath = "/no/such/setup.exe" })
+        {
+            Assert.Equal(MSIERROR.ERROR_FUNCTION_FAILED, Run(worker, progress).Result);
+            Assert.Contains("EXE file not found: /no/such/setup.exe", progress);
+        }
+        using (ExeWorker worker = new ExeWorker { ExePath = "/bin/sh", Arguments = "-c \"sleep 2; exit 5\"", NoWait = true })
+        {
+            Assert.Equal(MSIERROR.ERROR_SUCCESS, Run(worker, progress).Result);
+        }
+        ExeWorker disposed = new ExeWorker();
+        disposed.Dispose();
+        Assert.Throws<Siemens.Automation.Setup.SIALib.BaseClasses.SiaException>(() => disposed.StartAsync());
+    }
+}
