@@ -7,7 +7,6 @@ namespace Siemens.Automation.Setup.SIALib.Costing
     using Siemens.Automation.Setup.SIALib.Tools;
 
     using System.Collections.Generic;
-    using Siemens.Automation.Setup.SIALib.Model.Installation.Module;
     using Siemens.Automation.Setup.SIALib.Model.Installation;
     using System.Diagnostics;
 

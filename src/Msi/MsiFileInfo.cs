@@ -83,8 +83,8 @@ namespace Siemens.Automation.Setup.SIALib.Msi
             String productVersion = GetProperty(FileInfoProperties.ProductVersion);
             // A valid RELEASE with TechnVersion gives PlusProduct. A valid RELEASE with only
             // TECHN_VERSION gives ClassicProduct, and RELEASE alone gives ClassicComponent.
-            // Without a valid RELEASE the type stays Foreign and ProductVersion supplies the
-            // version.
+            // Without a valid RELEASE the type stays Foreign and ProductVersion, if any, supplies
+            // the version.
             if (CVersion.IsValidVersionString(release))
             {
                 if (String.IsNullOrEmpty(technVersion))
@@ -109,7 +109,7 @@ namespace Siemens.Automation.Setup.SIALib.Msi
                     m_Version = new CVersion(release,technVersion);
                 }
             }
-            else
+            else if (!String.IsNullOrEmpty(productVersion))
             {
                 m_Version = new CVersion(productVersion);
             }

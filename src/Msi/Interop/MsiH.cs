@@ -459,6 +459,70 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
         public static extern MSIERROR MsiRecordSetString(IntPtr hRecord, uint iField, string szValue);
 
 		/// <summary>
+		/// Prepares a database query and creates a view object.
+		/// </summary>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern MSIERROR MsiDatabaseOpenView(IntPtr database, string szQuery, out IntPtr phView);
+
+		/// <summary>
+		/// Executes a SQL view query, with the parameters of the record (or IntPtr.Zero).
+		/// </summary>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern MSIERROR MsiViewExecute(IntPtr hView, IntPtr hRecord);
+
+		/// <summary>
+		/// Fetches the next record of a view; ERROR_NO_MORE_ITEMS after the last one.
+		/// </summary>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern MSIERROR MsiViewFetch(IntPtr hView, out IntPtr phRecord);
+
+		/// <summary>
+		/// Returns a record with the column names (MSICOLINFO_NAMES = 0) or types of a view.
+		/// </summary>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern MSIERROR MsiViewGetColumnInfo(IntPtr hView, int eColumnInfo, out IntPtr phRecord);
+
+		/// <summary>
+		/// Releases the result set of an executed view.
+		/// </summary>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern MSIERROR MsiViewClose(IntPtr hView);
+
+		/// <summary>
+		/// Returns the number of fields in a record.
+		/// </summary>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern uint MsiRecordGetFieldCount(IntPtr hRecord);
+
+		/// <summary>
+		/// Reports whether a record field is null.
+		/// </summary>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern bool MsiRecordIsNull(IntPtr hRecord, uint iField);
+
+		/// <summary>
+		/// Returns the integer value of a record field, MSI_NULL_INTEGER when it has none.
+		/// </summary>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern int MsiRecordGetInteger(IntPtr hRecord, uint iField);
+
+		/// <summary>
+		/// Returns the string value of a record field.
+		/// </summary>
+		/// <returns>ERROR_MORE_DATA when the buffer is too small; pcchValueBuf then holds the length needed.</returns>
+		/// <remarks>Documented in Platform SDK.</remarks>
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        public static extern MSIERROR MsiRecordGetString(IntPtr hRecord, uint iField, StringBuilder szValueBuf, ref int pcchValueBuf);
+
+		/// <summary>
 		/// Saves the current database in persistent storage. If the database was opened read-only, the handle is invalid for database operations and MsiDatabaseCommit will fail. 
 		/// Closing a database with MsiCloseHandle that has not been committed in transact mode results in the updates being rolled back. 
 		/// If you need to access database tables from the database that you have updated before the database has been committed, use another MsiOpenDatabase to obtain another handle to the database. 
