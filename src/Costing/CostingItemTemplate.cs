@@ -37,6 +37,7 @@ namespace Siemens.Automation.Setup.SIALib.Costing
             // Busy is set before the work starts so it is already true if StartCostingInternal
             // completes synchronously and raises its events.
             m_IsBusy = true;
+            m_IsCancelled = false;
             StartCostingInternal();
         }
 
@@ -83,8 +84,8 @@ namespace Siemens.Automation.Setup.SIALib.Costing
         }
 
         /// <summary>
-        /// Volatile so a Cancel from another thread is seen by the running costing loop; the flag
-        /// is never reset, even by StartCosting.
+        /// Volatile so a Cancel from another thread is seen by the running costing loop; StartCosting
+        /// resets it.
         /// </summary>
         private volatile bool m_IsCancelled = false;
         /// <summary>

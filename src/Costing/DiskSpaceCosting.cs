@@ -194,6 +194,9 @@ namespace Siemens.Automation.Setup.SIALib.Costing
 
         private void SingleItem_Completed(CostingCompletedEventArgs e)
         {
+            // The item is done, so its handlers go; a later run adds them once again.
+            m_CurrentItem.Value.CostingCompleted -= new CostingCompletedHandler(SingleItem_Completed);
+            m_CurrentItem.Value.CostingProgress -= new CostingProgressHandler(SingleItem_CostingProgress);
             OnCostingMessage(new CostingMessageEventArgs(LogMessageSeverity.Debug, "Costing step completed: " + e.ToString()));
 
             // User cancel is checked before the item's own result, so a cancelled run never
@@ -241,8 +244,6 @@ namespace Siemens.Automation.Setup.SIALib.Costing
 
                     m_WholeSize.AddSize(result.Size);
 
-                    // Handlers are added to each item as it starts and are never removed here.
-                    // Restarting on the same item objects adds another handler on top.
                     m_CurrentItem = m_CurrentItem.Next;
 
                     if (m_CurrentItem == null)

@@ -1,51 +1,52 @@
 /*
- * Stand-in for msi.dll on Mono: the database functions the library calls, handed on to
- * Debian's libmsi. Strings come in and go out as UTF-16, as the library's CharSet.Unicode
+ * Stand-in for msi.dll on Mono. The database functions the library calls hand on to Debian's
+ * libmsi. The installer engine (engine.c) is a plain stand-in that computes from the package
+ * and its own state. Strings come in and go out as UTF-16, as the library's CharSet.Unicode
  * imports pass them; handles are small numbers into a table of the objects they stand for.
  */
-#include <stdint.h>
-#include <string.h>
-#include <libmsi.h>
+#include "msistub.h"
 
-#define ERROR_SUCCESS 0
-#define ERROR_INVALID_HANDLE 6
-#define ERROR_INVALID_PARAMETER 87
-#define ERROR_OPEN_FAILED 110
-#define ERROR_MORE_DATA 234
-#define ERROR_NO_MORE_ITEMS 259
-#define ERROR_BAD_QUERY_SYNTAX 1615
-#define ERROR_FUNCTION_FAILED 1627
-
-typedef uint16_t wchar;
-enum kind { FREE, DATABASE, VIEW, RECORD };
 struct handle { enum kind kind; void *object; };
+
+static void quiet(const gchar *domain, GLogLevelFlags level, const gchar *message, gpointer data) { }
+
+/* libmsi warns on stderr for each table a package lacks; the callers handle those cases. */
+__attribute__((constructor)) static void silence_warnings(void)
+{
+    g_log_set_handler(NULL, G_LOG_LEVEL_WARNING, quiet, NULL);
+}
 
 static struct handle handles[4096];
 static GMutex lock;
 
-static intptr_t new_handle(enum kind kind, void *object)
+static void free_object(enum kind kind, void *object)
+{
+    if (kind == SESSION) session_free(object); else g_object_unref(object);
+}
+
+intptr_t new_handle(enum kind kind, void *object)
 {
     intptr_t h = 0;
     g_mutex_lock(&lock);
     for (int i = 1; i < 4096; i++)
         if (handles[i].kind == FREE) { handles[i].kind = kind; handles[i].object = object; h = i; break; }
     g_mutex_unlock(&lock);
-    if (!h) g_object_unref(object);
+    if (!h) free_object(kind, object);
     return h;
 }
 
-static void *object_of(intptr_t h, enum kind kind)
+void *object_of(intptr_t h, enum kind kind)
 {
     return (h > 0 && h < 4096 && handles[h].kind == kind) ? handles[h].object : NULL;
 }
 
-static char *utf8(const wchar *s)
+char *utf8(const wchar *s)
 {
     return s ? g_utf16_to_utf8(s, -1, NULL, NULL, NULL) : NULL;
 }
 
 /* Copies text into a caller's buffer of *size characters; *size gets the length. */
-static uint32_t copy_out(const char *text, wchar *buffer, uint32_t *size)
+uint32_t copy_out(const char *text, wchar *buffer, uint32_t *size)
 {
     glong length = 0;
     gunichar2 *wide = g_utf8_to_utf16(text ? text : "", -1, NULL, &length, NULL);
@@ -69,8 +70,12 @@ uint32_t MsiOpenDatabase(const wchar *path, int persist, intptr_t *database)
     *database = 0;
     if (!file || persist < 0 || persist > 4) { g_free(file); return ERROR_INVALID_PARAMETER; }
     LibmsiDatabase *db = libmsi_database_new(file, flags[persist], persist ? file : NULL, NULL);
+    if (!db) {
+        set_last_error(ERROR_OPEN_FAILED, "MsiOpenDatabase: cannot open '%s'", file);
+        g_free(file);
+        return ERROR_OPEN_FAILED;
+    }
     g_free(file);
-    if (!db) return ERROR_OPEN_FAILED;
     *database = new_handle(DATABASE, db);
     return *database ? ERROR_SUCCESS : ERROR_FUNCTION_FAILED;
 }
@@ -80,10 +85,11 @@ uint32_t MsiCloseHandle(intptr_t h)
     if (h == 0) return ERROR_SUCCESS;
     g_mutex_lock(&lock);
     void *object = (h > 0 && h < 4096 && handles[h].kind != FREE) ? handles[h].object : NULL;
+    enum kind kind = object ? handles[h].kind : FREE;
     if (object) handles[h].kind = FREE;
     g_mutex_unlock(&lock);
     if (!object) return ERROR_INVALID_HANDLE;
-    g_object_unref(object);
+    free_object(kind, object);
     return ERROR_SUCCESS;
 }
 
@@ -94,6 +100,7 @@ uint32_t MsiDatabaseOpenView(intptr_t database, const wchar *query, intptr_t *vi
     if (!db) return ERROR_INVALID_HANDLE;
     char *sql = utf8(query);
     LibmsiQuery *q = libmsi_query_new(db, sql, NULL);
+    if (!q) set_last_error(ERROR_BAD_QUERY_SYNTAX, "MsiDatabaseOpenView: cannot run '%s'", sql);
     g_free(sql);
     if (!q) return ERROR_BAD_QUERY_SYNTAX;
     *view = new_handle(VIEW, q);

@@ -409,7 +409,7 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
 		/// <returns>Returns ERROR_SUCCESS if the function succeeds.</returns>
 		/// <remarks>Documented in Platform SDK.</remarks>
         [DllImport("msi.dll", CharSet=CharSet.Unicode)]
-		public static extern MSIERROR MsiFormatRecord(IntPtr hInstall, IntPtr hRecord, [MarshalAs(UnmanagedType.LPTStr)] string szResultBuf, ref int pcchResultBuf);
+		public static extern MSIERROR MsiFormatRecord(IntPtr hInstall, IntPtr hRecord, [MarshalAs(UnmanagedType.LPWStr)] string szResultBuf, ref int pcchResultBuf);
 
 		/// <summary>
 		/// The MsiGetLastErrorRecord function retrieves the error record corresponding to the last installer error that occurred during a function call.
@@ -756,8 +756,9 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
                     // on both the success path and the throw path.
                     MsiCloseHandle(hErr);
 
+					// The buffer also holds the terminating null, which is not part of the text.
 					if (MSIERROR.ERROR_SUCCESS == err)
-						return errInfo;
+						return errInfo.TrimEnd('\0');
 					else
 						throw new System.Runtime.InteropServices.ExternalException("Error getting extended MSI error info",(int)err);
                 }

@@ -411,7 +411,7 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
             for(int i = 1; i < 9; i += 2)
             {
                 // Stops once a label has no value after it; missing fields stay 0.
-                if (i > parts.Length)
+                if (i >= parts.Length)
                 {
                     break;
                 }
