@@ -159,6 +159,16 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
                                 foreach (Process proc in procs)
                                 {
                                     string fileName = null;
+                                    // A process that exited since the snapshot was taken has no
+                                    // name to read any more and is passed over.
+                                    try
+                                    {
+                                        fileName = proc.ProcessName;
+                                    }
+                                    catch (InvalidOperationException)
+                                    {
+                                        continue;
+                                    }
                                     if (proc.ProcessName != "System" & proc.ProcessName != "Idle")
                                     {
                                         ProcessModule module = null;
@@ -198,6 +208,10 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
                                             loop = true;
                                         }
                                     }
+                                    // After a wait the snapshot is stale: processes in it may
+                                    // have exited, so the scan starts again.
+                                    if (loop)
+                                        break;
                                 }
                             }//while
                         }//if
