@@ -206,7 +206,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 				int fileDescSize = Marshal.SizeOf(structureType);
 				// Descriptors lie back to back. If the marshalled size were 24 bytes, the third
 				// one would start at base + 48.
-				int offset = message.Files.ToInt32();
+				long offset = message.Files.ToInt64();
 				for (int index = 0; index < message.FileCount; index++)
 				{
 					// Frees the unmanaged path and name strings that StructureToPtr allocated;
@@ -261,7 +261,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 			FileDesc.position = -1;
 
 			// inserting each file descriptor into unmanaged memory one after the other
-			int offset = filesPointer.ToInt32();
+			long offset = filesPointer.ToInt64();
 			for (int ctr = 0; ctr < _files.Count; ctr++)
 			{
 				string strFileName = _files[ctr] as string;

@@ -88,7 +88,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 				_handle = Marshal.AllocHGlobal(_count * structSize);
 
 				// Store the offset, which is used to move the memory pointer.
-				int offset = _handle.ToInt32();
+				long offset = _handle.ToInt64();
 
 				// Loop through managed list passing structures to unmanaged code.
 				foreach (Recipient recipient in outer)
@@ -121,7 +121,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 					Type structureType = typeof(MapiMailMessage.MAPIHelperInterop.MapiRecipDesc);
 
 					int structSize = Marshal.SizeOf(structureType);
-					int offset = _handle.ToInt32();
+					long offset = _handle.ToInt64();
 
 					for (int i = 0; i < _count; i++)
 					{
