@@ -83,8 +83,8 @@ public class EngineTests
     {
         List<ProgressEventArgs> progress = new List<ProgressEventArgs>();
         Assert.Equal(MSIERROR.ERROR_SUCCESS, Install("TARGETDIR", m_Target, progress, false));
-        Assert.Contains(progress, p => p.Type == ProgressEventType.ActionStart && p.Action == " InstallFiles");
-        Assert.Equal(100, progress.Where(p => p.Type == ProgressEventType.Tick).Max(p => p.Progress));
+        Assert.True(Wait.Until(progress, p => p.Type == ProgressEventType.ActionStart && p.Action == " InstallFiles"));
+        Assert.True(Wait.Until(progress, p => p.Type == ProgressEventType.Tick && p.Progress == 100));
         Assert.Contains("File: main.dat, Directory: " + m_Target + "/Demo/, Size: 3000", File.ReadAllText(Path.Combine(m_Dir, "msi.log")));
         Assert.Contains(ProductCode, MsiH.GetInstalledProducts());
 
@@ -99,7 +99,7 @@ public class EngineTests
         List<ProgressEventArgs> progress = new List<ProgressEventArgs>();
         Assert.Equal(MSIERROR.ERROR_INSTALL_USEREXIT, Install("TARGETDIR", m_Target, progress, true));
         Assert.Empty(MsiH.GetInstalledProducts());
-        Assert.Contains(progress, p => p.Action == " Rollback");
+        Assert.True(Wait.Until(progress, p => p.Action == " Rollback"));
     }
 
     [Fact]
@@ -175,8 +175,8 @@ public class EngineTests
         Assert.True(string.IsNullOrEmpty(result.Error), result.Error);
         Assert.Equal(3000 + 3072, Total(result));
         Assert.Equal(500, result.Size.RequiredSizes.Sum(i => i.TempSize));
-        Assert.Contains(progress, p => p.Value == 100 && p.Max == 200 && p.Action == "Item completed");
-        Assert.Contains(progress, p => p.Value > 100 && p.Value <= 200 && p.Action.StartsWith("InstallValidate"));
+        Assert.True(Wait.Until(progress, p => p.Value == 100 && p.Max == 200 && p.Action == "Item completed"));
+        Assert.True(Wait.Until(progress, p => p.Value > 100 && p.Value <= 200 && p.Action.StartsWith("InstallValidate")));
     }
 
     [Fact]

@@ -49,6 +49,26 @@ public class InterlockTests
     }
 }
 
+/// <summary>
+/// Progress events and the completion are posted to the thread pool one by one, so a progress
+/// event may still arrive after the completion.
+/// </summary>
+public static class Wait
+{
+    public static bool Until<T>(List<T> events, Func<T, bool> check)
+    {
+        for (int i = 0; i < 50; i++)
+        {
+            lock (events)
+            {
+                if (events.Exists(e => check(e))) return true;
+            }
+            Thread.Sleep(100);
+        }
+        return false;
+    }
+}
+
 public class ExeWorkerTests
 {
     static CompletedEventArgs Run(ExeWorker worker, List<string> progress)
@@ -71,7 +91,7 @@ public class ExeWorkerTests
             CompletedEventArgs result = Run(worker, progress);
             Assert.Equal((MSIERROR)3, result.Result);
             Assert.False(result.Cancelled);
-            Assert.Contains("Working Directory is set to: /bin", progress);
+            Assert.True(Wait.Until(progress, p => p == "Working Directory is set to: /bin"));
         }
     }
 
@@ -85,7 +105,7 @@ public class ExeWorkerTests
         {
             CompletedEventArgs result = Run(worker, progress);
             Assert.Equal(MSIERROR.ERROR_SUCCESS, result.Result);
-            Assert.Contains(progress, p => p.StartsWith("Process end: sleep"));
+            Assert.True(Wait.Until(progress, p => p.StartsWith("Process end: sleep")));
             Assert.Equal("done\n", File.ReadAllText(marker));
         }
     }
@@ -97,7 +117,7 @@ public class ExeWorkerTests
         using (ExeWorker worker = new ExeWorker { ExePath = "/no/such/setup.exe" })
         {
             Assert.Equal(MSIERROR.ERROR_FUNCTION_FAILED, Run(worker, progress).Result);
-            Assert.Contains("EXE file not found: /no/such/setup.exe", progress);
+            Assert.True(Wait.Until(progress, p => p == "EXE file not found: /no/such/setup.exe"));
         }
         using (ExeWorker worker = new ExeWorker { ExePath = "/bin/sh", Arguments = "-c \"sleep 2; exit 5\"", NoWait = true })
         {
