@@ -167,6 +167,20 @@ public class SystemToolsTests
     }
 }
 
+public class NGenTests
+{
+    [Fact]
+    public void QueueCallsLogTheMissingNgenAndResumeOnlyWhatWasPaused()
+    {
+        LogFile log = LogFile.CreateInstance();
+        NGenHandler.PauseQueue();
+        NGenHandler.ResumeQueue();
+        NGenHandler.ResumeQueue();
+        Assert.Equal(General.UserIsAdministrator() ? 2 : 0, log.Errors);
+        log.Dispose();
+    }
+}
+
 public class AccessibilityTests
 {
     [Fact]
