@@ -97,9 +97,30 @@ public class EngineTests
     public void CancelledInstallEndsAsUserExitAndInstallsNothing()
     {
         List<ProgressEventArgs> progress = new List<ProgressEventArgs>();
-        Assert.Equal(MSIERROR.ERROR_INSTALL_USEREXIT, Install("TARGETDIR", m_Target, progress, true));
+        using (MsiWorker worker = new MsiWorker { MsiFile = m_Package })
+        {
+            worker.AddProperty("TARGETDIR", m_Target);
+            CompletedEventArgs result = Run(worker, progress, true);
+            Assert.True(result.Cancelled);
+            Assert.Equal(MSIERROR.ERROR_INSTALL_USEREXIT, result.Result);
+        }
         Assert.Empty(MsiH.GetInstalledProducts());
         Assert.True(Wait.Until(progress, p => p.Action == " Rollback"));
+    }
+
+    [Fact]
+    public void ProductsSharingAnUpgradeCodeAreEachListedOnce()
+    {
+        string[] codes = { ProductCode, "{6F1B2C3D-5555-4A5B-8C9D-0E1F2A3B4C5D}", "{6F1B2C3D-6666-4A5B-8C9D-0E1F2A3B4C5D}" };
+        string property = Tool("msiinfo", "export demo.msi Property");
+        foreach (string code in codes)
+        {
+            File.WriteAllText(Path.Combine(m_Dir, "Property.idt"), property.Replace(ProductCode, code));
+            Tool("msibuild", "demo.msi -i Property.idt");
+            Assert.Equal(0u, MsiH.MsiInstallProduct(m_Package, "TARGETDIR=" + m_Target));
+        }
+        Assert.Equal(codes, MsiH.GetInstalledProducts());
+        Assert.Equal(codes, MsiH.GetRelatedProducts(UpgradeCode));
     }
 
     [Fact]

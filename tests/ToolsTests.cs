@@ -131,6 +131,7 @@ public class SystemToolsTests
         Assert.Equal("Contains invalid character: 0 '\0'", reason);
         Assert.False(PathTools.IsLocalDrive(null));
         Assert.NotEmpty(PathTools.GetLocalDriveLetters(true));
+        Assert.True(PathTools.IsLocalDrive(PathTools.GetLocalDriveLetters(true)[0]));
     }
 
     [Fact]
@@ -164,6 +165,21 @@ public class SystemToolsTests
         General.StartProgram("/usr/bin/touch", marker);
         for (int i = 0; i < 50 && !File.Exists(marker); i++) Thread.Sleep(100);
         Assert.True(File.Exists(marker));
+    }
+
+    [Fact]
+    public void ScanPassesOverProcessesThatExitMeanwhile()
+    {
+        List<Process> shortLived = new List<Process>();
+        for (int i = 1; i <= 40; i++)
+            shortLived.Add(Process.Start(new ProcessStartInfo("sleep", (i * 0.05).ToString(System.Globalization.CultureInfo.InvariantCulture)) { UseShellExecute = false }));
+        using (Process tail = Process.Start(new ProcessStartInfo("tail", "-f /dev/null") { UseShellExecute = false }))
+        {
+            while (shortLived.Exists(p => !p.HasExited))
+                Assert.Contains("tail", General.GetRunningProcessFiles(General.RunningProcessInfo.All));
+            tail.Kill();
+            tail.WaitForExit();
+        }
     }
 }
 

@@ -147,8 +147,8 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
                 }
             }
 
-            // Fires for new, overwritten and preserved elements alike; handlers cannot tell which
-            // case happened.
+            // Fires for new and overwritten elements alike; handlers cannot tell which case
+            // happened. A preserved duplicate returned above and fires nothing.
             OnElementAdded(key, value);
 
             RestoreContext();

@@ -126,9 +126,9 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 
         /// <summary>
         /// Puts names, window titles and module file names into one list. An exact-case duplicate
-        /// is dropped whatever its source. Title and module failures are logged per process and
-        /// that entry is skipped. Any other exception stops the scan and returns what was gathered
-        /// so far.
+        /// is dropped whatever its source. A process that exited since the snapshot is passed
+        /// over. Title and module failures are logged per process and that entry is skipped. Any
+        /// other exception stops the scan and returns what was gathered so far.
         /// </summary>
         public static List<string> GetRunningProcessFiles(RunningProcessInfo info)
         {
@@ -142,9 +142,19 @@ namespace Siemens.Automation.Setup.SIALib.Tools
                 // Get the process name.
                 foreach (Process p in localAll)
                 {
+                    // The name is read afresh and throws once the process has exited.
+                    string name;
+                    try
+                    {
+                        name = p.ProcessName;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        continue;
+                    }
                     // to keep also the values available already in windows process manager as process names
                     if (info2Take.IsSet(RunningProcessInfo.ProcessName))
-                        if (!ret.Contains(p.ProcessName)) ret.Add(p.ProcessName);
+                        if (!ret.Contains(name)) ret.Add(name);
 
                     // gets main window text
                     if (info2Take.IsSet(RunningProcessInfo.MainWindowTitle))
@@ -157,7 +167,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
                         }
                         catch (Exception ex)
                         {
-                            ms.RaiseLogMessage(LogMessageSeverity.Debug, "Getting of the main window title of the process: '" + p.ProcessName + "' failed. Details: " + ex.Message);
+                            ms.RaiseLogMessage(LogMessageSeverity.Debug, "Getting of the main window title of the process: '" + name + "' failed. Details: " + ex.Message);
                         }
                     }
 
@@ -165,9 +175,9 @@ namespace Siemens.Automation.Setup.SIALib.Tools
                     if (info2Take.IsSet(RunningProcessInfo.ModuleName))
                     {
                         // System and Idle have no main module, so their process name stands in.
-                        if (p.ProcessName == "System" || p.ProcessName == "Idle")
+                        if (name == "System" || name == "Idle")
                         {
-                            if (!ret.Contains(p.ProcessName)) ret.Add(p.ProcessName);
+                            if (!ret.Contains(name)) ret.Add(name);
                         }
                         else
                         {
@@ -180,7 +190,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
                             }
                             catch (Exception ex)
                             {
-                                ms.RaiseLogMessage(LogMessageSeverity.Debug, "Getting of the main module of the process: '" + p.ProcessName + "' failed. Details: " + ex.Message);
+                                ms.RaiseLogMessage(LogMessageSeverity.Debug, "Getting of the main module of the process: '" + name + "' failed. Details: " + ex.Message);
                             }
                             if (pm != null)
                             {

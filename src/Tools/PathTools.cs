@@ -96,7 +96,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
         foreach (string curLetter in localDriveLetters)
         {
           // The cached "C:\" becomes "C". The comparison ignores case, so "c" matches.
-          string trimmedLetter = curLetter.TrimEnd(new char[] { '\\', ':' });
+          string trimmedLetter = curLetter.TrimEnd(new char[] { Path.DirectorySeparatorChar, ':' });
           if (String.Compare(trimmedLetter, driveLetter, StringComparison.OrdinalIgnoreCase) == 0)
           {
             retValue = true;

@@ -119,6 +119,12 @@ static GKeyFile *load_product(const char *product)
     return record;
 }
 
+/* Sort order of two product codes, given pointers to the array's elements. */
+static int by_code(gconstpointer a, gconstpointer b)
+{
+    return g_strcmp0(*(char *const *)a, *(char *const *)b);
+}
+
 /* The product codes recorded in the state folder, sorted. */
 static GPtrArray *products(void)
 {
@@ -130,7 +136,7 @@ static GPtrArray *products(void)
         if (g_str_has_suffix(name, ".ini")) g_ptr_array_add(list, g_strndup(name, strlen(name) - 4));
     if (dir) g_dir_close(dir);
     g_free(folder);
-    g_ptr_array_sort(list, (GCompareFunc)g_strcmp0);
+    g_ptr_array_sort(list, by_code);
     return list;
 }
 

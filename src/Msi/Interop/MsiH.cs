@@ -579,9 +579,7 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
 		{
 			List<string> Products = new List<string>();
 
-            // 39 characters hold a braced 38-character product code GUID plus the terminating
-            // null.
-            string upgradeProductLocal = new string(' ', 39);
+            string upgradeProductLocal;
 			int productIndex	       = 0;
             MSIERROR msiError          = MSIERROR.ERROR_SUCCESS;
 
@@ -590,6 +588,10 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
             // collected so far are returned.
             while (msiError == MSIERROR.ERROR_SUCCESS)
             {
+                // The call writes into the string it is given, so each call gets its own: 39
+                // characters hold a braced 38-character product code GUID plus the terminating
+                // null.
+                upgradeProductLocal = new string(' ', 39);
                 msiError = MsiEnumRelatedProducts(upgradeCode, 0, productIndex, upgradeProductLocal);
                 // Trailing nulls written by the call are removed so that only the product code is
                 // added.

@@ -179,6 +179,9 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
             m_WorkerNonGuiThread = sender as BackgroundWorker;
             object[] args = e.Argument as object[];
             e.Result = DoWorkInternal(args);
+            // A run that a cancel request stopped ends with the installer's user-exit code and
+            // completes as cancelled.
+            e.Cancel = IsCancelled() && Siemens.Automation.Setup.SIALib.Msi.Interop.MSIERROR.ERROR_INSTALL_USEREXIT.Equals(e.Result);
 		}
 
         protected void OnMessage(string message)
