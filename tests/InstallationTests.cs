@@ -101,7 +101,7 @@ public class ExeWorkerTests
         string marker = Path.GetTempFileName();
         List<string> progress = new List<string>();
         using (ExeWorker worker = new ExeWorker { ExePath = "/bin/sh", WaitForApplication = "sleep",
-            Arguments = "-c \"(sleep 3; echo done > " + marker + ") &\"" })
+            Arguments = "-c \"(sleep 3; echo done > " + marker + ") & sleep 1\"" })
         {
             CompletedEventArgs result = Run(worker, progress);
             Assert.Equal(MSIERROR.ERROR_SUCCESS, result.Result);

@@ -579,7 +579,6 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
 		{
 			List<string> Products = new List<string>();
 
-            string upgradeProductLocal;
 			int productIndex	       = 0;
             MSIERROR msiError          = MSIERROR.ERROR_SUCCESS;
 
@@ -591,7 +590,7 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
                 // The call writes into the string it is given, so each call gets its own: 39
                 // characters hold a braced 38-character product code GUID plus the terminating
                 // null.
-                upgradeProductLocal = new string(' ', 39);
+                string upgradeProductLocal = new string(' ', 39);
                 msiError = MsiEnumRelatedProducts(upgradeCode, 0, productIndex, upgradeProductLocal);
                 // Trailing nulls written by the call are removed so that only the product code is
                 // added.
