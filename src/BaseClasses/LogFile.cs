@@ -239,23 +239,27 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
                     throw new SiaException("Cannot set log file path to the empty value");
                 }
 
-                m_FullPath = Path.GetFullPath(value);
+                // Under the lock, so no other thread writes to the file before it is created.
+                lock (m_SyncObject)
+                {
+                    m_FullPath = Path.GetFullPath(value);
 
-                if (!string.IsNullOrEmpty(m_FullPath))
-                {
-                    try
+                    if (!string.IsNullOrEmpty(m_FullPath))
                     {
-                        InitLogFile();
+                        try
+                        {
+                            InitLogFile();
+                        }
+                        catch (Exception)
+                        {
+                            m_FullPath = null; // retract;
+                            throw;
+                        }
                     }
-                    catch (Exception)
+                    else
                     {
-                        m_FullPath = null; // retract;
-                        throw;
+                        throw new SiaException("Log file is already initialized.");
                     }
-                }
-                else
-                {
-                    throw new SiaException("Log file is already initialized.");
                 }
             }
         }
@@ -267,8 +271,12 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
             if (m_MessageQueue.Count > 0)
             {
                 LogMessageEventArgs[] logevents = m_MessageQueue.ToArray();
+                // Formatting moves the header and footer depth, which the file output needs
+                // unchanged, so it is put back afterwards.
+                int depth = m_LogDepth;
                 foreach (LogMessageEventArgs logevent in logevents)
                     ret += GetMessageText(logevent) + Environment.NewLine;
+                m_LogDepth = depth;
             }
             return ret;
         }
@@ -344,9 +352,12 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
             }
 
             #region update counters
-            // count errors and warnings
-            if (e.Severity == LogMessageSeverity.Error) this.m_Errors++;
-            if (e.Severity == LogMessageSeverity.Warning || e.Severity == LogMessageSeverity.Warning2) this.m_Warnings++;
+            // count errors and warnings; under the lock, so no increment is lost between threads
+            lock (m_SyncObject)
+            {
+                if (e.Severity == LogMessageSeverity.Error) this.m_Errors++;
+                if (e.Severity == LogMessageSeverity.Warning || e.Severity == LogMessageSeverity.Warning2) this.m_Warnings++;
+            }
 
             #endregion update counters
 
@@ -381,8 +392,7 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
             #endregion
 
             #region enqueue or log directly
-            // Everything before this lock runs unlocked, including the counter increments, which
-            // are not atomic.
+            // The context and filter steps before this lock run unlocked.
             lock (m_SyncObject)
             {
                 if (string.IsNullOrEmpty(m_FullPath))

@@ -93,8 +93,7 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
         /// <param name="behavior">Selects how to handle the case with element with the same key already existing in the list</param>
         public virtual void Add(T value, string key, DuplicateBehavior behavior)
         {
-            // On the ThrowError path the exception leaves before RestoreContext, so the context
-            // set here stays in place.
+            // Each path restores the context set here, the ThrowError path before it throws.
             SetContext("Add()");
 
             if (!_container.ContainsKey(key))
@@ -113,16 +112,15 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
                 {
                     case DuplicateBehavior.Overwrite:
                         // Remove then Add replaces the stored value under the same key; the count
-                        // is unchanged.
+                        // is unchanged. The old value is kept for the log.
+                        T old = _container[key];
                         _container.Remove(key);
                         _container.Add(key, value);
 
                         if (p_ExtendedDebugInfo)
                         {
-                            // By now the new value is already stored, so the "In the list" and
-                            // "New one" parts print the same element.
                             RaiseLogMessage(LogMessageSeverity.Debug,
-                              "Overwritten. In the list: " + _container[key].ToString() + " New one: " + value.ToString(), _elementName);
+                              "Overwritten. In the list: " + old.ToString() + " New one: " + value.ToString(), _elementName);
                         }
 
                         break;
@@ -142,6 +140,7 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
                     case DuplicateBehavior.ThrowError:
                         // The collection stays unchanged and no ElementAdded event is raised when
                         // this throws.
+                        RestoreContext();
                         throw new SiaException(_elementName + " already exists! In the list: " + _container[key].ToString()
                                                             + " New one: " + value.ToString());
                 }

@@ -41,8 +41,10 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
             // A duplicate Index throws here before the key map is touched, so both maps stay
             // consistent.
             m_Container.Add(item.Index, item);
-            // A duplicate Key throws after the item was already put into m_Container, leaving that
-            // item reachable by index but not by key.
+            // A duplicate Key takes the item out of m_Container again before the key map throws,
+            // so both maps stay consistent here too.
+            if (m_KeyIndexDic.ContainsKey(item.Key))
+                m_Container.Remove(item.Index);
             m_KeyIndexDic.Add(item.Key, item.Index);
         }
 

@@ -293,13 +293,15 @@ namespace Siemens.Automation.Setup.SIALib.Costing
             int progressTotal = 8;
 
 
+            IntPtr proc = IntPtr.Zero;
+            // The previous UI level is kept so it can be restored after costing, also after an
+            // exception; NOCHANGE leaves the level as it is when it was never set.
+            INSTALLUILEVEL uiLevel = INSTALLUILEVEL.INSTALLUILEVEL_NOCHANGE;
             try
             {
                 op.Post(this.m_CostingProgressCallback, new CostingProgressEventArgs(progress, progressTotal, "Opening database" + ": " + arguments.MsiPath));
                 db = new Database(arguments.MsiPath, OpenDatabase.ReadOnly);
-                IntPtr proc = IntPtr.Zero;
-                // The previous UI level is kept so it can be restored after costing.
-                INSTALLUILEVEL uiLevel = MsiH.MsiSetInternalUI(INSTALLUILEVEL.INSTALLUILEVEL_NONE, ref proc);
+                uiLevel = MsiH.MsiSetInternalUI(INSTALLUILEVEL.INSTALLUILEVEL_NONE, ref proc);
                 // The "#" prefix makes MSI open the package from the already open database handle,
                 // not from a file path.
                 MSIERROR resErr = MsiH.MsiOpenPackageEx("#" + db.InternalHandle.ToString(), 0, out hInstall);
@@ -426,11 +428,11 @@ namespace Siemens.Automation.Setup.SIALib.Costing
                             MsiDS.ComponentRow componentRow = ds.Component.FindByComponent(component);
                             if(componentRow!=null)
                             {
-                                processed = true;
                                 //Find the file
                                 MsiDS.FileRow fileRow = filesDS.File.FindByFile(componentRow.KeyPath);
                                 if(fileRow!=null)
                                 {
+                                    processed = true;
                                     string fileDir = MsiFunctions.GetMsiProperty(hInstall, componentRow.Directory_);
                                     string path = fileRow.FileName;
                                     string[] longShortNames = path.Split('|');
@@ -527,8 +529,6 @@ namespace Siemens.Automation.Setup.SIALib.Costing
                     res = new CostingResult(this, null, IsCancelled,
                         "Error opening MSI File (" + resErr.ToString() + "): " + arguments.MsiPath);
                 }
-                //Restore IUL 
-                MsiH.MsiSetInternalUI(uiLevel, ref proc);
             }
             catch(Exception e)
             {
@@ -542,6 +542,8 @@ namespace Siemens.Automation.Setup.SIALib.Costing
             }
             finally
             {
+                //Restore IUL 
+                MsiH.MsiSetInternalUI(uiLevel, ref proc);
                 if(hInstall != IntPtr.Zero)
                 {
                     MsiH.MsiCloseHandle(hInstall);

@@ -203,6 +203,8 @@ namespace Siemens.Automation.Setup.SIALib.Costing
             // reports a size.
             if (this.m_IsUserCancel)
             {
+                // A user cancel also drops a pending restart request, so a later StartCosting runs.
+                this.m_WaitingForRestart = false;
                 OnCostingCompleted(new CostingResult(this, null, true, String.Empty));
             }
             else if (this.m_WaitingForRestart)

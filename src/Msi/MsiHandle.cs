@@ -91,7 +91,15 @@ namespace Siemens.Automation.Setup.SIALib.Msi
                 if (IntPtr.Zero != handle)
                 {
                     // The zero check above keeps Close from throwing for an already closed handle.
-                    Close();
+                    // A failed close is not thrown from Dispose or the finalizer; the handle is
+                    // given up.
+                    try
+                    {
+                        Close();
+                    }
+                    catch (SiaException)
+                    {
+                    }
                 }
 
                 // Note disposing has been done.

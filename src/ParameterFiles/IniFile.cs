@@ -84,6 +84,8 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 				string[] fullContent = File.ReadAllLines(base.m_path);
 				// Reset so that line numbers in messages refer to this file.
 				_currentLine = 0;
+				// A reload replaces the sections read before.
+				_sections.Clear();
 
 				IniSectionClass currentSection = null;
 

@@ -61,7 +61,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 
 			string key = keyValuePair[0];
 
-			if (string.IsNullOrEmpty(key))
+			if (string.IsNullOrEmpty(key.Trim()))
 			{
 				RaiseLogMessage(LogMessageSeverity.Warning, fullLine, "Key part is empty");
 			}

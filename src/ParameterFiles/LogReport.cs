@@ -188,8 +188,9 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 						}
 					}
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					RaiseLogMessage(LogMessageSeverity.Info2, ex);
 				}
 
 				CabCompression cab = new CabCompression(reportFile);

@@ -117,10 +117,12 @@ namespace Siemens.Automation.Setup.SIALib.Tools
         {
             m_Files = new List<string>();
             // Without a path, the cabinet takes a new temp file name with the extension switched
-            // to .sia.
+            // to .sia; the empty .tmp file that reserved the name is deleted again.
             if (string.IsNullOrEmpty(cabFullPath))
             {
-                CabFullPath = Path.ChangeExtension(Path.GetTempFileName(), ".sia");
+                string tempFile = Path.GetTempFileName();
+                File.Delete(tempFile);
+                CabFullPath = Path.ChangeExtension(tempFile, ".sia");
             }
             else
             {

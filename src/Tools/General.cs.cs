@@ -94,12 +94,17 @@ namespace Siemens.Automation.Setup.SIALib.Tools
             ManagementScope scope = new ManagementScope(@"\root\cimv2");
             scope.Connect();
             ObjectQuery objQuery = new ObjectQuery("SELECT * FROM Win32_PhysicalMemory");
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, objQuery);
-            ManagementObjectCollection allCritical = searcher.Get();                            // all physical memory items even used ones
             UInt64 InstMem = 0;
-            foreach (ManagementObject obj in allCritical)
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, objQuery))
+            using (ManagementObjectCollection allCritical = searcher.Get())                     // all physical memory items even used ones
             {
-                if (String.Format("{0}", obj["DeviceLocator"]) != "SYSTEM ROM") InstMem = InstMem + (UInt64)(obj["Capacity"]);
+                foreach (ManagementObject obj in allCritical)
+                {
+                    using (obj)
+                    {
+                        if (String.Format("{0}", obj["DeviceLocator"]) != "SYSTEM ROM") InstMem = InstMem + (UInt64)(obj["Capacity"]);
+                    }
+                }
             }
             return InstMem;
         }

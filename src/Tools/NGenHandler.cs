@@ -86,11 +86,15 @@ namespace Siemens.Automation.Setup.SIALib.Tools
         psi.RedirectStandardOutput = true;
         // UseShellExecute must be false for the output redirection to work.
         psi.UseShellExecute = false;
-        Process p = Process.Start(psi);
-        p.WaitForExit();
-        // ExitCode is valid only after WaitForExit.
-        this.RaiseLogMessage("EXIT CODE of ngen.exe: " + p.ExitCode.ToString());
-        this.RaiseLogMessage(p.StandardOutput.ReadToEnd());
+        using (Process p = Process.Start(psi))
+        {
+          // The output is read before the wait, so a full pipe cannot block ngen.exe.
+          string output = p.StandardOutput.ReadToEnd();
+          p.WaitForExit();
+          // ExitCode is valid only after WaitForExit.
+          this.RaiseLogMessage("EXIT CODE of ngen.exe: " + p.ExitCode.ToString());
+          this.RaiseLogMessage(output);
+        }
       }
       catch (Exception ex)
       {

@@ -154,9 +154,8 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 					}
 					else
 					{
-						// This is an equality test against the whole suite mask, so it matches
-						// only when no other suite bit is set.
-						if (m_Mask == ApiNativeFunctions.SuitMask.VER_SUITE_STORAGE_SERVER)
+						// The storage server bit is tested alone, whatever other suite bits are set.
+						if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_STORAGE_SERVER) == ApiNativeFunctions.SuitMask.VER_SUITE_STORAGE_SERVER)
 						{
 							m_Description += "Windows Storage Server 2003, ";
 						}
@@ -331,6 +330,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 							bIsN = true;
 						}
 					}
+					rk.Close();
 				}
 			}
 			catch (Exception)
@@ -347,11 +347,13 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 		OsSKU GetVistaSku()
 		{
 			SelectQuery query = new SelectQuery("SELECT OperatingSystemSKU FROM Win32_OperatingSystem");
-			ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-			
-			foreach (ManagementObject process in searcher.Get())
+			using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(query))
+			using (ManagementObjectCollection processes = searcher.Get())
 			{
-				return (OsSKU)Convert.ToInt32((process.Properties["OperatingSystemSKU"].Value));
+				foreach (ManagementObject process in processes)
+				{
+					return (OsSKU)Convert.ToInt32((process.Properties["OperatingSystemSKU"].Value));
+				}
 			}
 			return OsSKU.Undefined;
 		}

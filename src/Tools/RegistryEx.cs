@@ -155,6 +155,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 								break;
 							}
 						}
+						key.Close();
 					}
 				}
 				catch (Exception exc)
@@ -219,6 +220,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 								break;
 							}
 						}
+						key.Close();
 					}
 				}
 			}
@@ -261,8 +263,8 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 		}
 
 		/// <summary>
-		/// Opens the subkey with write access, so a key that can only be read may come back as null
-		/// after the exception is logged.
+		/// Opens the subkey for reading only, so a key that the user may read but not write is
+		/// found as well. Null when it is missing or cannot be opened; the exception is logged.
 		/// </summary>
 		public static RegistryKey GetKey(RegistryKey rootKey, string keyName)
 		{
@@ -274,7 +276,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 			{
 				if (rootKey != null && !String.IsNullOrEmpty(keyName))
 				{
-					rck = rootKey.OpenSubKey(keyName, true);
+					rck = rootKey.OpenSubKey(keyName, false);
 				}
 			}
 			catch (Exception exc2)
@@ -289,12 +291,14 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 
 		public static bool KeyExists(string registryPath)
 		{
-			return (GetKey(registryPath) != null);
+			using (RegistryKey key = GetKey(registryPath))
+				return (key != null);
 		}
 
 		public static bool KeyExists(RegistryKey rootKey, string keyName)
 		{
-			return (GetKey(rootKey, keyName) != null);
+			using (RegistryKey key = GetKey(rootKey, keyName))
+				return (key != null);
 		}
 
 		/// <summary>
@@ -468,13 +472,15 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 
 			try
 			{
-				RegistryKey rkMain = m_RootKey.OpenSubKey(KeyPath, true);
-				if (rkMain != null)
+				using (RegistryKey rkMain = m_RootKey.OpenSubKey(KeyPath, true))
 				{
-					string [] ValueNames = rkMain.GetValueNames();
-					foreach (string sValueName in ValueNames)
+					if (rkMain != null)
 					{
-						rkMain.DeleteValue (sValueName);
+						string [] ValueNames = rkMain.GetValueNames();
+						foreach (string sValueName in ValueNames)
+						{
+							rkMain.DeleteValue (sValueName);
+						}
 					}
 				}
 

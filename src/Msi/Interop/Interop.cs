@@ -433,7 +433,7 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
 		/// <summary>
 		/// create a Patch Create working database
 		/// </summary>
-		MSIDBOPEN_PATCHFILE  = 4
+		MSIDBOPEN_PATCHFILE  = 32
 	}
 
 	/// <summary>

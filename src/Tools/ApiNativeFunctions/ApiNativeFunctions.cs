@@ -87,7 +87,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools.ApiNativeFunctions
         PRODUCT_MEDIUMBUSINESS_SERVER_SECURITY = 0x0000001F,
         PRODUCT_PROFESSIONAL = 0x00000030,
         PRODUCT_PROFESSIONAL_E = 0x00000045,
-        PRODUCT_PROFESSIONAL_N = 0x00000310,
+        PRODUCT_PROFESSIONAL_N = 0x00000031,
         PRODUCT_SERVER_FOR_SMALLBUSINESS = 0x00000018,
         PRODUCT_SERVER_FOR_SMALLBUSINESS_V = 0x00000023,
         PRODUCT_SERVER_FOUNDATION = 0x00000021,
@@ -113,10 +113,11 @@ namespace Siemens.Automation.Setup.SIALib.Tools.ApiNativeFunctions
 
     /// <summary>
     /// These are bit flags, so a suite mask can hold several at once. Test each with a bitwise AND
-    /// instead of comparing for equality.
+    /// instead of comparing for equality. Backed by ushort to fill the WORD-sized suite mask of
+    /// OSVERSIONINFOEX exactly.
     /// </summary>
     [Flags]
-    public enum SuitMask
+    public enum SuitMask : ushort
     {
         VER_SUITE_BACKOFFICE = 0x00000004,//Microsoft BackOffice components are installed. This flag is defined but not supported as of Windows 2000.
         VER_SUITE_BLADE = 0x00000400,//Windows Server 2003, Web Edition is installed.

@@ -143,6 +143,7 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Result
                 {
                     RebootRequest = RebootFlag.RebootAfterAll;
                 }
+                compKey.Close();
             }
             else
             {

@@ -131,10 +131,16 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
                         {
                             // With a wait list, the launcher is first allowed to reach idle and
                             // then polled every 2 seconds rather than waited on directly.
-                            p.WaitForInputIdle();
-                            // Polling keeps no lower bound; a launcher without a message loop
-                            // would make WaitForInputIdle throw, ending in the
-                            // unexpected-exception code.
+                            try
+                            {
+                                p.WaitForInputIdle();
+                            }
+                            catch (InvalidOperationException)
+                            {
+                                // A launcher without a message loop, or one that has already
+                                // exited, has no idle state to wait for; it is polled below.
+                            }
+                            // Polling keeps no lower bound.
                             while (!p.HasExited)
                             {
                                 Thread.Sleep(2000);
@@ -199,7 +205,14 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
                                             || (String.Compare(waitee, fileName, StringComparison.OrdinalIgnoreCase) == 0))
                                         {
                                             OnMessage("Waiting for App: " + proc.ProcessName + " (" + proc.MainWindowTitle + ")");
-                                            proc.WaitForInputIdle();
+                                            try
+                                            {
+                                                proc.WaitForInputIdle();
+                                            }
+                                            catch (InvalidOperationException)
+                                            {
+                                                // No message loop, or exited meanwhile: polled below.
+                                            }
                                             while (!proc.HasExited)
                                             {
                                                 Thread.Sleep(2000);
@@ -213,6 +226,10 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
                                     if (loop)
                                         break;
                                 }
+                                // Each scan's process objects hold handles; they are released
+                                // before the next scan.
+                                foreach (Process proc in procs)
+                                    proc.Dispose();
                             }//while
                         }//if
                     }
