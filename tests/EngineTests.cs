@@ -160,6 +160,9 @@ public class EngineTests
             Assert.Equal("/opt/Demo/", MsiFunctions.GetMsiProperty(session, "INSTALLDIR"));
             MsiH.MsiCloseHandle(session);
         }
+        IntPtr window = IntPtr.Zero;
+        INSTALLUILEVEL level = MsiH.MsiSetInternalUI(INSTALLUILEVEL.INSTALLUILEVEL_BASIC, ref window);
+        Assert.Equal(INSTALLUILEVEL.INSTALLUILEVEL_BASIC, MsiH.MsiSetpublicUI(level, ref window));
 
         Assert.Equal(MSIERROR.ERROR_UNKNOWN_PRODUCT, MsiFunctions.GetProductInfo(new MsiGuid(UpgradeCode), InstallProperty.VersionString, out value));
         Assert.Equal("Error 1605: MsiGetProductInfo: product " + UpgradeCode + " is not installed", MsiH.GetExtendedErrorInfo());
@@ -232,6 +235,9 @@ public class EngineTests
         CostingResult cancelled = Cost(costing, new List<CostingProgressEventArgs>(), true);
         Assert.True(cancelled.Cancelled);
         Assert.Null(cancelled.Size);
+        // A cancel while a restart is pending drops the restart; the next start still costs.
+        costing.StartCosting();
+        Assert.True(Cost(costing, new List<CostingProgressEventArgs>(), true).Cancelled);
         Assert.Equal(3072, Total(Cost(costing, new List<CostingProgressEventArgs>(), false)));
 
         costing.AddCostingItem(InstallationMode.Install, "missing", Path.Combine(m_Dir, "none.msi"));

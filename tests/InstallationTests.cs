@@ -99,13 +99,17 @@ public class ExeWorkerTests
     public void WaitsForNamedApplicationsStartedByTheStep()
     {
         string marker = Path.GetTempFileName();
+        // Listed by process name and by file name, the program is waited for twice; the second
+        // time it has already exited.
+        string waitee = Path.Combine(Path.GetDirectoryName(marker), "waitee.exe");
+        File.Copy("/bin/sleep", waitee, true);
         List<string> progress = new List<string>();
-        using (ExeWorker worker = new ExeWorker { ExePath = "/bin/sh", WaitForApplication = "sleep",
-            Arguments = "-c \"(sleep 3; echo done > " + marker + ") & sleep 1\"" })
+        using (ExeWorker worker = new ExeWorker { ExePath = "/bin/sh", WaitForApplication = "waitee;waitee.exe",
+            Arguments = "-c \"(" + waitee + " 3; echo done > " + marker + ") & sleep 1\"" })
         {
             CompletedEventArgs result = Run(worker, progress);
             Assert.Equal(MSIERROR.ERROR_SUCCESS, result.Result);
-            Assert.True(Wait.Until(progress, p => p.StartsWith("Process end: sleep")));
+            Assert.True(Wait.Until(progress, p => p.StartsWith("Process end: waitee")));
             Assert.Equal("done\n", File.ReadAllText(marker));
         }
     }

@@ -95,6 +95,10 @@ public class MsiPackageTests
         Assert.Equal(MsiFileInfo.PackageType.Foreign, new MsiFileInfo(missing).Type);
         SiaMsiException e = Assert.Throws<SiaMsiException>(() => new Database(missing, OpenDatabase.ReadOnly));
         Assert.Equal(MSIERROR.ERROR_OPEN_FAILED, e.MsiError);
+        // A handle that fails to close is given up without an exception from Dispose.
+        Database db = new Database(Package(Codes, null), OpenDatabase.ReadOnly);
+        MsiH.MsiCloseHandle(db.InternalHandle);
+        ((IDisposable)db).Dispose();
         log.Dispose();
     }
 }

@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Siemens.Automation.Setup.SIALib.BaseClasses;
 using Siemens.Automation.Setup.SIALib.Model.Tools;
 using Siemens.Automation.Setup.SIALib.Tools;
+using Siemens.Automation.Setup.SIALib.Tools.ApiNativeFunctions;
 using Xunit;
 
 public class ReadmeTests
@@ -115,6 +117,8 @@ public class SystemToolsTests
         List<string> lines = os.GetStringRepresentation();
         Assert.Equal("Family: Undefined", lines[3]);
         Assert.DoesNotContain(lines, l => l.StartsWith("SKU"));
+        // The native OSVERSIONINFOEX: five DWORDs, 128 characters, three WORDs and two bytes.
+        Assert.Equal(28 + 128 * Marshal.SystemDefaultCharSize, new OsNativeFunc.OSVERSIONINFOEX().OSVersionInfoSize);
     }
 
     [Fact]
