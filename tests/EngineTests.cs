@@ -162,7 +162,7 @@ public class EngineTests
         }
         IntPtr window = IntPtr.Zero;
         INSTALLUILEVEL level = MsiH.MsiSetInternalUI(INSTALLUILEVEL.INSTALLUILEVEL_BASIC, ref window);
-        Assert.Equal(INSTALLUILEVEL.INSTALLUILEVEL_BASIC, MsiH.MsiSetpublicUI(level, ref window));
+        Assert.Equal(INSTALLUILEVEL.INSTALLUILEVEL_BASIC, MsiH.MsiSetInternalUI(level, ref window));
 
         Assert.Equal(MSIERROR.ERROR_UNKNOWN_PRODUCT, MsiFunctions.GetProductInfo(new MsiGuid(UpgradeCode), InstallProperty.VersionString, out value));
         Assert.Equal("Error 1605: MsiGetProductInfo: product " + UpgradeCode + " is not installed", MsiH.GetExtendedErrorInfo());

@@ -178,7 +178,7 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
         /// This second error block starts at 0xC00E5201, not directly after 0xC00E51A0. A range
         /// check from ERROR_PCW_BASE to 0xC00E51A0 would miss these codes.
         /// </summary>
-        ERROR_PCW_public_ERROR = 0xC00E5201,
+        ERROR_PCW_INTERNAL_ERROR = 0xC00E5201,
         ERROR_PCW_INVALID_PCP_PROPERTY = 0xC00E5202,
         ERROR_PCW_INVALID_PCP_TARGETIMAGES = 0xC00E5203,
         ERROR_PCW_LAX_VALIDATION_FLAGS = 0xC00E5204,

@@ -364,17 +364,6 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
             INSTALLLOGATTRIBUTES logAttributes);
 
 		/// <summary>
-		/// Sets the user interface level in the internal portion of an installation session; msi.dll
-		/// has no entry point of this name, so it binds to MsiSetInternalUI.
-		/// </summary>
-        /// <param name="UILevel">INSTALLUILEVEL constant specifying what level of UI is to be displayed. </param>
-        /// <param name="hWnd">Parent window for a user interface. </param>
-		/// <returns>Returns the previous user interface level that was set at the public installation level prior to calling MsiSetExternalUI.</returns>
-		/// <remarks>Documented in Platform SDK.</remarks>
-        [DllImport("msi.dll", CharSet=CharSet.Unicode, EntryPoint = "MsiSetInternalUI")]
-        public static extern INSTALLUILEVEL MsiSetpublicUI(INSTALLUILEVEL UILevel, ref IntPtr hWnd);
-
-		/// <summary>
 		/// Sets the user interface level in the internal portion of an installation session.
 		/// </summary>
         /// <param name="UILevel">INSTALLUILEVEL constant specifying what level of UI is to be displayed. </param>
