@@ -20,7 +20,7 @@ namespace Siemens.Automation.Setup.SIALib.Costing
         /// Assigned when costing starts; the worker posts through these fields, so they must be set
         /// before the thread is started.
         /// </summary>
-        private SendOrPostCallback m_CostingComplentedCallback;
+        private SendOrPostCallback m_CostingCompletedCallback;
         private SendOrPostCallback m_CostingProgressCallback;
         private string m_MsiPath;
         Dictionary<string, string> m_Properties = new Dictionary<string, string>();
@@ -74,7 +74,7 @@ namespace Siemens.Automation.Setup.SIALib.Costing
         {
             // Both callbacks must be stored before the worker starts, because the worker reads
             // these fields when it posts.
-            this.m_CostingComplentedCallback = OnCostingCompletedCallback;
+            this.m_CostingCompletedCallback = OnCostingCompletedCallback;
             this.m_CostingProgressCallback = OnCostingProgressCallback;
             // Captures the caller's synchronization context, so posted callbacks run on the thread
             // that started costing (the UI thread under Windows Forms).
@@ -447,17 +447,17 @@ namespace Siemens.Automation.Setup.SIALib.Costing
                                     // drive-letter path.
                                     string root = fileName.Substring(0, 1) + ":";
 
-                                    bool fileExits = File.Exists(fileName);
+                                    bool fileExists = File.Exists(fileName);
                                     // Size changes only when the file's presence differs from the
                                     // target state: freed when removing an existing file, added
                                     // when installing a missing one.
-                                    if(iAction == INSTALLSTATE.INSTALLSTATE_ABSENT && fileExits)
+                                    if(iAction == INSTALLSTATE.INSTALLSTATE_ABSENT && fileExists)
                                     {
-                                        size.RequiredSizes.AddSize(root, -(long)fileRow.FileSize);
+                                        size.RequiredSizes.AddSize(root, -fileRow.FileSize);
                                     }
-                                    else if(iAction == INSTALLSTATE.INSTALLSTATE_LOCAL && !fileExits)
+                                    else if(iAction == INSTALLSTATE.INSTALLSTATE_LOCAL && !fileExists)
                                     {
-                                        size.RequiredSizes.AddSize(root, (long)fileRow.FileSize);
+                                        size.RequiredSizes.AddSize(root, fileRow.FileSize);
                                     }
                                 }
                             }
@@ -556,7 +556,7 @@ namespace Siemens.Automation.Setup.SIALib.Costing
                 }
                 //Costing has completed
                 //Now switch back to the source thread
-                arguments.AsyncOp.PostOperationCompleted(this.m_CostingComplentedCallback, res);
+                arguments.AsyncOp.PostOperationCompleted(this.m_CostingCompletedCallback, res);
             }
         }
         #region MsiCostArgs

@@ -110,7 +110,7 @@ namespace Siemens.Automation.Setup.SIALib.Msi
 
         #endregion
 
-        #region Clas State
+        #region Class State
 
         /// <summary>
         /// The encapsulated handle, privately-owned

@@ -88,7 +88,7 @@ public partial class MsiDS : DataSet {
 	private static void ReadView(IntPtr view, DataTable table) {
 		IntPtr record;
 		MsiH.MsiViewExecute(view, IntPtr.Zero);
-		MsiH.MsiViewGetColumnInfo(view, 0, out record);
+		MsiH.MsiViewGetColumnInfo(view, (int)MSICOLINFO.MSICOLINFO_NAMES, out record);
 		Dictionary<string, uint> fields = new Dictionary<string, uint>();
 		for (uint i = 1; i <= MsiH.MsiRecordGetFieldCount(record); i++) {
 			fields[GetString(record, i)] = i;
