@@ -16,7 +16,7 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Interlock
         private string m_Title = null;
         #endregion
 
-        #region PreofMoethods
+        #region ProofMethods
         public abstract bool IsLocked();
         #endregion
         

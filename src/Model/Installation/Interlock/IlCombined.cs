@@ -79,7 +79,7 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Interlock
 
         #endregion
 
-        #region PreofMoethods
+        #region ProofMethods
 
         public override bool IsLocked()
         {

@@ -334,10 +334,10 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Result
                 logs.AddRange(m_RelevantLogs);
             }
 
-            foreach (IInstallResult chidRes in m_ChildResults)
+            foreach (IInstallResult childRes in m_ChildResults)
             {
-                List<string> chidLogs = chidRes.GetRelevantLogs(filter);
-                foreach (string str in chidLogs)
+                List<string> childLogs = childRes.GetRelevantLogs(filter);
+                foreach (string str in childLogs)
                 {
                     // Keeps first-seen order and drops duplicate log paths from the children.
                     if (!logs.Contains(str)) logs.Add(str);
@@ -350,10 +350,10 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Result
         {
             List<int> ret = new List<int>(m_MessageResourceIds);
             
-            foreach (IInstallResult chidRes in m_ChildResults)
+            foreach (IInstallResult childRes in m_ChildResults)
             {
-                List<int> chidIds = chidRes.GetMessageResourceIds();
-                foreach (int id in chidIds)
+                List<int> childIds = childRes.GetMessageResourceIds();
+                foreach (int id in childIds)
                 {
                     if (!ret.Contains(id)) ret.Add(id);
                 }
@@ -369,10 +369,10 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Result
                 ret.Add(m_SpfCode);
             }
 
-            foreach (IInstallResult chidRes in m_ChildResults)
+            foreach (IInstallResult childRes in m_ChildResults)
             {
-                List<string> chidSPFcodes = chidRes.GetSpfCodes(filter);
-                foreach (string str in chidSPFcodes)
+                List<string> childSpfCodes = childRes.GetSpfCodes(filter);
+                foreach (string str in childSpfCodes)
                 {
                     if (!ret.Contains(str)) ret.Add(str);
                 }

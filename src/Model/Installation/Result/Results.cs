@@ -95,7 +95,7 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Result
 
 			if (!String.IsNullOrEmpty(opFilePath))
 			{
-				Siemens.Automation.Setup.SIALib.ParameterFiles.OpFile opFile = new Siemens.Automation.Setup.SIALib.ParameterFiles.OpFile();
+				OpFile opFile = new OpFile();
 				
 				// The section name comes from the nested type's name, so it matches the type whose
 				// members name the keys.

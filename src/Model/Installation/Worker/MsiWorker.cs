@@ -75,7 +75,7 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
             string logFile = args[2] as string;
             
             // Read properties and generate command line            
-            string msiCmdLine = string.Empty; ;
+            string msiCmdLine = string.Empty;
             StringBuilder cmdLine = new StringBuilder();
             // Builds " NAME=value" pairs, quoting values with spaces. An empty or null value emits
             // the bare name.
@@ -244,10 +244,10 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
                                 m_ProgressTotal = progresses[1];
                                 // Field 2 is 0 for forward progress; otherwise the bar counts down
                                 // from the total.
-                                m_IsForwardProgress = (progresses[2] == 0) ? true : false;
+                                m_IsForwardProgress = (progresses[2] == 0);
                                 m_Progress = m_IsForwardProgress ? 0 : m_ProgressTotal;
                                 OnProgress(null, m_Progress, m_ProgressTotal);
-                                m_IsScriptInProgress = (progresses[3] == 1 ? true : false);
+                                m_IsScriptInProgress = (progresses[3] == 1);
                                 break;
                             case 1:
                                 if (progresses[2] == 1)
@@ -329,7 +329,7 @@ namespace Siemens.Automation.Setup.SIALib.Model.Installation.Worker
                 }
                 else
                 {
-                    percent = (double)progress / (double)progressTotal * 100.0d;
+                    percent = (double)progress / progressTotal * 100.0d;
                 }
             }
             OnProgress(new ProgressEventArgs(message, (int)percent));
