@@ -81,8 +81,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 
 				foreach (Citamis.FormatTag key in m_Attributes.Keys)
 				{
-					tag = key;
-					AppendText(b, tag, GetAttribute(tag));
+					AppendText(b, key, GetAttribute(key));
 				}
 			}
 			return b.ToString();
@@ -192,7 +191,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 			string value = "unknown";
 			int index = (int)tag;
 			if (index >= 0 && index < s_Tags.Length)
-				value = s_Tags[(int)tag];
+				value = s_Tags[index];
 			return value;
 		}
 		#endregion

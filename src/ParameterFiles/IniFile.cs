@@ -15,7 +15,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 		/// </summary>
 		public override bool WriteFile(string filePath)
 		{
-			bool LoadOk = false;
+			bool WriteOk = false;
 			SetContext("WriteFile()");
 
 			if (!string.IsNullOrEmpty(filePath))
@@ -41,7 +41,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 
 					base.m_path = filePath;
 
-					LoadOk = true;
+					WriteOk = true;
 				}
 				catch (Exception ex)
 				{
@@ -53,7 +53,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 
 			RestoreContext();
 
-			return LoadOk;
+			return WriteOk;
 		}
 		#endregion
 

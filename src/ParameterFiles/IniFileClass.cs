@@ -162,7 +162,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 		public T ReadSectionValue<T>(object enumValue, T defaultValue)
 		{
 			SetContext("ReadSectionValue()");
-			object value = defaultValue;
+			T value = defaultValue;
 
 			Type enumType = enumValue.GetType();
 			string section = enumType.Name.ToUpperInvariant();
@@ -180,14 +180,14 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 			}
 
 			RestoreContext();
-			return (T)value;
+			return value;
 		}
 
 		public T ReadSectionValue<T>(string section, string key, T defaultValue)
 		{
 
 			SetContext("ReadSectionValue()");
-			object value = defaultValue;
+			T value = defaultValue;
 
 			string val = ReadValue(section, key);
 
@@ -203,7 +203,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 
 
 			RestoreContext();
-			return (T)value;
+			return value;
 		}
 
 		/// <summary>
@@ -285,7 +285,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 		/// </summary>
 		public static bool IsSectionLine(string line, bool notTrimmed)
 		{
-			bool retret = false;
+			bool isSection = false;
 			if (line != null)
 			{
 				if (notTrimmed)
@@ -293,11 +293,11 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 
 				if (line.StartsWith("[", StringComparison.OrdinalIgnoreCase) && line.EndsWith("]", StringComparison.OrdinalIgnoreCase))
 				{
-					retret = true;
+					isSection = true;
 				}
 			}
 
-			return retret;
+			return isSection;
 		}
 		public static bool IsCommentedOut(string iniFileLine)
 		{
@@ -309,7 +309,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 		public static bool IsCommentedOut(string iniFileLine, bool notTrimmed)
 		{
 			string[] patterns = new string[] { ";", "//" };
-			bool iren = false;
+			bool isComment = false;
 
 			if (!string.IsNullOrEmpty(iniFileLine))
 			{
@@ -323,7 +323,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 				}
 			}
 
-			return iren;
+			return isComment;
 
 		}
 

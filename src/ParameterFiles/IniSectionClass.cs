@@ -11,7 +11,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 	/// </summary>
 	public abstract class IniSectionClass : MessageSender, IIniSection
 	{
-		#region Memebers
+		#region Members
 
 		protected IIniFile m_ini;
 
@@ -150,7 +150,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 		/// </summary>
 		public virtual T GetValue<T>(string key, T defaultValue)
 		{
-			object value = defaultValue;
+			T value = defaultValue;
 			SetContext("GetValue()");
 
 			string val = null;
@@ -167,7 +167,7 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 
 			}
 			RestoreContext();
-			return (T)value;
+			return value;
 		}
 
 		public virtual bool ContainsKey(string key)

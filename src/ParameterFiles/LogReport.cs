@@ -167,11 +167,10 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 						SortedList<string, string> sortedList = new SortedList<string, string>();
 						foreach (string fileName in oldReports)
 						{
-							string fn = fileName;
 							// SortedList keeps its keys in ordinal order, so the oldest timestamps
 							// come first. Adding a duplicate name would throw, but names in a
 							// single directory are unique.
-							sortedList.Add(Path.GetFileName(fn), fn);
+							sortedList.Add(Path.GetFileName(fileName), fileName);
 						}
 						// Deletion of the oldest files until MaxReportsCount is reached
 						int filesCount = sortedList.Count;
@@ -179,9 +178,8 @@ namespace Siemens.Automation.Setup.SIALib.ParameterFiles
 						// are deleted and the loop then stops.
 						foreach (string fileName in sortedList.Values)
 						{
-							string fn = fileName;
 							if (filesCount > MaxReportsCount)
-								File.Delete(fn);
+								File.Delete(fileName);
 							else
 								break;
 							filesCount--;
