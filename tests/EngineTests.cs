@@ -181,6 +181,14 @@ public class EngineTests
         return result;
     }
 
+    /// <summary>
+    /// Runs each posted callback at once on the posting thread.
+    /// </summary>
+    class InOrderContext : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object state) { d(state); }
+    }
+
     static long Total(CostingResult result)
     {
         return result.Size.RequiredSizes.Sum(i => i.Size);
@@ -194,7 +202,12 @@ public class EngineTests
         ICostingItem msi = costing.AddCostingItem(InstallationMode.Install, "demo", m_Package);
         msi.InstallDir = m_Target;
         List<CostingProgressEventArgs> progress = new List<CostingProgressEventArgs>();
+        // Posted in order, as on a forms thread: on the thread pool a late progress post can lose
+        // the race with the completion, which unhooks the item.
+        SynchronizationContext previous = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(new InOrderContext());
         CostingResult result = Cost(costing, progress, false);
+        SynchronizationContext.SetSynchronizationContext(previous);
 
         Assert.True(string.IsNullOrEmpty(result.Error), result.Error);
         Assert.Equal(3000 + 3072, Total(result));
