@@ -171,17 +171,17 @@ namespace Siemens.Automation.Setup.SIALib.Tools
                             {
                                 if (File.Exists(f))
                                 {
-                                    string n = Path.GetFileNameWithoutExtension(f);
-                                    string e = Path.GetExtension(f);
+                                    string name = Path.GetFileNameWithoutExtension(f);
+                                    string extension = Path.GetExtension(f);
                                     // Characters other than letters, digits, '_', '.' and '-'
                                     // become '_' in the stored name. The three-digit index,
                                     // counting only existing files, keeps entries unique when
                                     // files share a name. Example: "C:\a\my file.txt" as the
                                     // fourth existing file is stored as "my_file_003.txt".
-                                    n = Regex.Replace(n, @"[^\w\.-]", "_");
-                                    e = Regex.Replace(e, @"[^\w\.-]", "_");
+                                    name = Regex.Replace(name, @"[^\w\.-]", "_");
+                                    extension = Regex.Replace(extension, @"[^\w\.-]", "_");
                                     // The source path is quoted so paths with spaces survive.
-                                    sw.WriteLine("'{0}' {2}_{1}{3}", f, num.ToString("000"), n, e);
+                                    sw.WriteLine("'{0}' {2}_{1}{3}", f, num.ToString("000"), name, extension);
                                     num++;
                                 }
                                 else
@@ -212,7 +212,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 
         public string CreateCabinet()
         {
-            string r = null;
+            string result = null;
             SetContext("CreateCabinet()");
             string makeCabPath = GetMakeCabExePath();
             if (!string.IsNullOrEmpty(makeCabPath))
@@ -234,18 +234,18 @@ namespace Siemens.Automation.Setup.SIALib.Tools
                         p.Start();
                         // Read all output before WaitForExit; waiting first can block for good
                         // once the redirected pipe fills.
-                        string o = p.StandardOutput.ReadToEnd();
+                        string output = p.StandardOutput.ReadToEnd();
                         p.WaitForExit();
                         if (p.ExitCode != 0)
                         {
                             RaiseLogMessage(LogMessageSeverity.Info2, "Executing of the MakeCab.exe returned error code: " + p.ExitCode.ToString());
-                            RaiseLogMessage(LogMessageSeverity.Debug2, o);
+                            RaiseLogMessage(LogMessageSeverity.Debug2, output);
                         }
                         else
                         {
                             // The path is returned only on exit code 0. Every failure returns
                             // null.
-                            r = m_CabFullPath;
+                            result = m_CabFullPath;
                         }
                         ReplaceContext("MakeCab.exe()");
                     }
@@ -260,7 +260,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
                 RaiseLogMessage(LogMessageSeverity.Info2, "MakeCab.exe is not found on the computer. CAB file won't be created.");
             }
             RestoreContext();
-            return r;
+            return result;
         }
 
         #region IDisposable Members

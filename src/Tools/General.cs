@@ -72,16 +72,16 @@ namespace Siemens.Automation.Setup.SIALib.Tools
         //fills a Memory variable with the complete memory data
         public static MemoryStatusEx GetPhysicalMemoryAmountApi()
         {
-            MemoryStatusEx to = new MemoryStatusEx();
+            MemoryStatusEx status = new MemoryStatusEx();
 
             // The native call fails unless Length holds the structure size: 2 ints + 7 longs = 64
             // bytes. The return value is ignored, so on failure every field except Length stays
             // zero.
-            to.Length = Marshal.SizeOf(typeof(MemoryStatusEx));
+            status.Length = Marshal.SizeOf(typeof(MemoryStatusEx));
 
-            GlobalMemoryStatusEx(ref to);
+            GlobalMemoryStatusEx(ref status);
 
-            return to;
+            return status;
         }
 
 
@@ -96,9 +96,9 @@ namespace Siemens.Automation.Setup.SIALib.Tools
             ObjectQuery objQuery = new ObjectQuery("SELECT * FROM Win32_PhysicalMemory");
             UInt64 InstMem = 0;
             using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, objQuery))
-            using (ManagementObjectCollection allCritical = searcher.Get())                     // all physical memory items even used ones
+            using (ManagementObjectCollection allModules = searcher.Get())                     // all physical memory items even used ones
             {
-                foreach (ManagementObject obj in allCritical)
+                foreach (ManagementObject obj in allModules)
                 {
                     using (obj)
                     {
@@ -121,7 +121,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
             /// <summary>
             /// All is the three flags combined (1 | 2 | 4).
             /// </summary>
-            All = 7
+            All = ProcessName | ModuleName | MainWindowTitle
         }
 
         public static List<string> GetRunningProcessFiles()
@@ -202,8 +202,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
                                 // Only the file name is kept, e.g. "notepad.exe", not the full
                                 // path.
                                 string mName = Path.GetFileName(pm.FileName);
-                                if (!ret.Contains(mName))
-                                    if (!ret.Contains(mName)) ret.Add(mName);
+                                if (!ret.Contains(mName)) ret.Add(mName);
                             }
                         }
                     }
@@ -387,9 +386,8 @@ namespace Siemens.Automation.Setup.SIALib.Tools
                 procInfo.Arguments = arguments;
                 procInfo.WindowStyle = ProcessWindowStyle.Normal;
 
-                Process p = null;
                 // The program is started without waiting. Start failures are logged, not thrown.
-                p = Process.Start(procInfo);
+                Process.Start(procInfo);
             }
             catch (Exception ex)
             {

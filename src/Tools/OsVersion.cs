@@ -182,37 +182,29 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 					{
 						if (platform == ApiNativeFunctions.ProcessorArchitecture.PROCESSOR_ARCHITECTURE_IA64)
 						{
-							if (((UInt16)m_Mask & 0x00000080) == 0x00000080)
-								//  VER_SUITE_DATACENTER)
+							if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_DATACENTER) == ApiNativeFunctions.SuitMask.VER_SUITE_DATACENTER)
 								m_Description += "Datacenter Edition for Itanium-based Systems";
-							else if (((UInt16)m_Mask & 0x00000002) == 0x00000002)
-								// VER_SUITE_ENTERPRISE)
+							else if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_ENTERPRISE) == ApiNativeFunctions.SuitMask.VER_SUITE_ENTERPRISE)
 								m_Description += "Enterprise Edition for Itanium-based Systems";
 						}
 						else if (platform == ApiNativeFunctions.ProcessorArchitecture.PROCESSOR_ARCHITECTURE_AMD64)
 						{
-							if (((UInt16)m_Mask & 0x00000080) == 0x00000080)
-								//VER_SUITE_DATACENTER)
+							if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_DATACENTER) == ApiNativeFunctions.SuitMask.VER_SUITE_DATACENTER)
 								m_Description += "Datacenter x64 Edition";
-							else if (((UInt16)m_Mask & 0x00000002) == 0x00000002)
-								// VER_SUITE_ENTERPRISE)
+							else if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_ENTERPRISE) == ApiNativeFunctions.SuitMask.VER_SUITE_ENTERPRISE)
 								m_Description += "Enterprise x64 Edition";
 							else 
 								m_Description += "Standard x64 Edition";
 						}
 						else
 						{
-							if (((UInt16)m_Mask & 0x00004000) == 0x00004000)
-								//VER_SUITE_COMPUTE_SERVER)
+							if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_COMPUTE_SERVER) == ApiNativeFunctions.SuitMask.VER_SUITE_COMPUTE_SERVER)
 								m_Description += "Compute Cluster Edition";
-							else if (((UInt16)m_Mask & 0x00000080) == 0x00000080)
-								//VER_SUITE_DATACENTER)
+							else if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_DATACENTER) == ApiNativeFunctions.SuitMask.VER_SUITE_DATACENTER)
 								m_Description += "Datacenter Edition";
-							else if (((UInt16)m_Mask & 0x00000002) == 0x00000002)
-								//VER_SUITE_ENTERPRISE)
+							else if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_ENTERPRISE) == ApiNativeFunctions.SuitMask.VER_SUITE_ENTERPRISE)
 								m_Description += "Enterprise Edition";
-							else if ((((UInt16)m_Mask & 0x00000400) == 0x00000400))
-								//VER_SUITE_BLADE)
+							else if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_BLADE) == ApiNativeFunctions.SuitMask.VER_SUITE_BLADE)
 								m_Description += "Web Edition";
 							else 
 								m_Description += "Standard Edition";
@@ -233,11 +225,9 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 						m_Description += "Tablet PC Edition";
 					else
 					{
-						if (((UInt16)m_Mask & 0x00000200) == 0x00000200)
-							//VER_SUITE_PERSONAL)
+						if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_PERSONAL) == ApiNativeFunctions.SuitMask.VER_SUITE_PERSONAL)
 							m_Description += "Home Edition";
-						else if ((((UInt16)m_Mask & 0x00000040) == 0x00000040))
-							// VER_SUITE_EMBEDDEDNT)
+						else if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_EMBEDDEDNT) == ApiNativeFunctions.SuitMask.VER_SUITE_EMBEDDEDNT)
 							m_Description += "Embedded";
 						else
 							m_Description += "Professional";
@@ -262,9 +252,9 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 					}
 					else
 					{
-						if (((UInt16)m_Mask & 0x00000080) == 0x00000080)//VER_SUITE_DATACENTER)
+						if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_DATACENTER) == ApiNativeFunctions.SuitMask.VER_SUITE_DATACENTER)
 							m_Description += "Datacenter Server";
-						else if (((UInt16)m_Mask & 0x00000002) == 0x00000002)//VER_SUITE_ENTERPRISE)
+						else if ((m_Mask & ApiNativeFunctions.SuitMask.VER_SUITE_ENTERPRISE) == ApiNativeFunctions.SuitMask.VER_SUITE_ENTERPRISE)
 							m_Description += "Advanced Server";
 						else
 							m_Description += "Server";
@@ -348,11 +338,11 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 		{
 			SelectQuery query = new SelectQuery("SELECT OperatingSystemSKU FROM Win32_OperatingSystem");
 			using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(query))
-			using (ManagementObjectCollection processes = searcher.Get())
+			using (ManagementObjectCollection operatingSystems = searcher.Get())
 			{
-				foreach (ManagementObject process in processes)
+				foreach (ManagementObject operatingSystem in operatingSystems)
 				{
-					return (OsSKU)Convert.ToInt32((process.Properties["OperatingSystemSKU"].Value));
+					return (OsSKU)Convert.ToInt32((operatingSystem.Properties["OperatingSystemSKU"].Value));
 				}
 			}
 			return OsSKU.Undefined;

@@ -407,8 +407,7 @@ namespace Siemens.Automation.Setup.SIALib.Tools
 			RegistryKey rootKey = GetRoot(value);
 			if (rootKey != null)
 			{
-				// Same result as rootKey from the GetRoot call above.
-				m_RootKey = GetRoot(value);
+				m_RootKey = rootKey;
 				m_KeyPath = GetRelativePath(value);
 				isOK = true;
 			}
