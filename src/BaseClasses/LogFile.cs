@@ -424,13 +424,13 @@ namespace Siemens.Automation.Setup.SIALib.BaseClasses
                 return e.Message;  // line breaks in first line are fine 
             }
             // set severity; higher severities are written as dots
-            if ((int)e.Severity < 5)
+            if (e.Severity < LogMessageSeverity.Header)
             {
                 severity = e.Severity.ToString().ToUpperInvariant();
             }
             else
             {
-                severity = new string('.', (int)e.Severity - 5);
+                severity = new string('.', e.Severity - LogMessageSeverity.Header);
             }
             if (!string.IsNullOrEmpty(e.CustomSeverity)) // override with custom severity
                 severity = e.CustomSeverity;
