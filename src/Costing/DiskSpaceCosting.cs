@@ -19,7 +19,7 @@ namespace Siemens.Automation.Setup.SIALib.Costing
         private CostingItemList m_CostingItems = new CostingItemList();
 
         // current only, if disk costing is the only one!!!
-        private int m_ItemsCount = 0;
+        private int m_ProgressMax = 0;
         private int m_ItemsCurrent = 0;
         private int m_ItemsStep = 100;
 
@@ -144,10 +144,10 @@ namespace Siemens.Automation.Setup.SIALib.Costing
 
                 // Each item owns a band of m_ItemsStep units. With 4 items the overall maximum is
                 // 400.
-                m_ItemsCount = m_CostingItems.Count == 0 ? 0 : m_CostingItems.Count * m_ItemsStep;
+                m_ProgressMax = m_CostingItems.Count == 0 ? 0 : m_CostingItems.Count * m_ItemsStep;
                 m_ItemsCurrent = 0;
 
-                OnCostingProgress(new CostingProgressEventArgs(m_ItemsCurrent, m_ItemsCount, "Starting..."));
+                OnCostingProgress(new CostingProgressEventArgs(m_ItemsCurrent, m_ProgressMax, "Starting..."));
 
                 // Works on a snapshot of the item list, so adding or removing items during a run
                 // does not change the running sequence.
@@ -189,7 +189,7 @@ namespace Siemens.Automation.Setup.SIALib.Costing
             // Maps the item's own progress into its band. In the second item (m_ItemsCurrent 100),
             // 30 of 60 gives 100 + 50 = 150.
             int val = m_ItemsCurrent + (int)(((double)e.Value / e.Max) * m_ItemsStep);
-            OnCostingProgress(new CostingProgressEventArgs(val, m_ItemsCount, e.Action));
+            OnCostingProgress(new CostingProgressEventArgs(val, m_ProgressMax, e.Action));
         }
 
         private void SingleItem_Completed(CostingCompletedEventArgs e)
@@ -260,7 +260,7 @@ namespace Siemens.Automation.Setup.SIALib.Costing
                         // The band advances only when the next item starts, so the last item's
                         // band is never added before completion.
                         m_ItemsCurrent += m_ItemsStep;
-                        OnCostingProgress(new CostingProgressEventArgs(m_ItemsCurrent, m_ItemsCount, "Item completed"));
+                        OnCostingProgress(new CostingProgressEventArgs(m_ItemsCurrent, m_ProgressMax, "Item completed"));
 
                         m_CurrentItem.Value.StartCosting();
                     }

@@ -534,7 +534,7 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
 		// \remarks documented under MsiGetProductInfo in Platform SDK.
         public static MSIERROR GetProductInfo(string productId, INSTALLPROPERTY prop, out string propertyValue)
 		{			
-			uint langIdLen = 0;
+			uint valueLen = 0;
             StringBuilder propValue	= new StringBuilder();
             MSIERROR err			= MSIERROR.ERROR_MORE_DATA;
 
@@ -542,14 +542,14 @@ namespace Siemens.Automation.Setup.SIALib.Msi.Interop
             // error ends it, and that error is returned to the caller.
             while(err == MSIERROR.ERROR_MORE_DATA )
             {
-                // The lang id buffer is used to get a 6 TCHAR file version string or a registry key tickcount (19 TCHARs).
+                // The value buffer is used to get a 6 TCHAR file version string or a registry key tickcount (19 TCHARs).
 				// In case of a string property value does not exceed 512 chars add 512 in a loop.
 				// http://msdn.microsoft.com/library/default.asp?url=/library/en-us/msi/setup/msigetproductinfo.asp
-                langIdLen += 512;
+                valueLen += 512;
                 // A fresh builder is created on each pass so its capacity matches the length
                 // passed in.
-                propValue  = new StringBuilder((int)langIdLen);
-                err = MsiGetProductInfo(productId, prop.ToString(), propValue, ref langIdLen);
+                propValue  = new StringBuilder((int)valueLen);
+                err = MsiGetProductInfo(productId, prop.ToString(), propValue, ref valueLen);
             }
 
             // propertyValue is assigned even when err is not ERROR_SUCCESS, so callers must check
